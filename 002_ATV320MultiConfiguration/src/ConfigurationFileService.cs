@@ -10,7 +10,6 @@ namespace ATV320MultiConfiguration
     using DD.SysDev.Architecture;
     using DD.ProtMgr.Architecture;
     using ATV320DriveV1DeviceServices.Common;
-    using ATV320DriveV1DeviceServices.Upload;
 
     /// <summary>
     /// Class that implements the Configuration File Services.

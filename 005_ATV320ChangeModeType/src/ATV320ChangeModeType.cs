@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using GUILibraryInterfaces.DialogBox;
-using ParametersManager.Common.Valorization;
 
 namespace ATV320ChangeModeType.src
 {

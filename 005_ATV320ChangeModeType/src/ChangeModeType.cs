@@ -1,28 +1,13 @@
 using System;
 using DD.SysDev.Architecture;
 using DD.SysDev.Device;
-using DD.SysDev.Topology.Model;
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Commands;
 using DD.FM.Architecture;
-using GUILibraryInterfaces.Workspace;
 using System.Windows.Forms;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Management;
-using ParametersManager.Models;
-using DD.FM.Commands.LoadAndSave;
 using ParametersManager.Valorizations;
-using ParametersManager.Common.Valorization;
-using ParametersManager.Management.Model;
-using ParametersManager.Common;
-using ParametersManager.Valorizations.Values;
-using ParametersManager.Valorizations.Representations;
-using ParametersManager.Valorizations.Generators;
-using ParametersManager.Common.Constraints;
 using ATV320FunctionsTools;
 using GUILibraryInterfaces.Common.PropertyModel;
-using ParametersManager.Management.Application;
-using GUILibraryInterfaces.Common.Definition;
 
 namespace ATV320ChangeModeType
 {

@@ -18,7 +18,7 @@ using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
 using GUILibraryInterfaces.DialogBox;
-using GUILibraryInterfaces.Common;
+using PropertyModel = GUILibraryInterfaces.Common.PropertyModel;
 
 namespace SaveRestoreATV320ConfigurationService.src
 {

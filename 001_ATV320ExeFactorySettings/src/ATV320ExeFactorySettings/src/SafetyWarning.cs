@@ -1,6 +1,5 @@
 using DD.FM.Architecture;
 using GUIDeviceLibrary.SafetyPopup;
-using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.Common.PropertyModel;
 using System.Drawing;
 using System.Windows.Forms;

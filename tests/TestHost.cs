@@ -47,7 +47,7 @@ namespace ATV320.Tests
 
         private static string Texts(Control control)
         {
-            return string.Join(" | ", control.Controls.Cast<Control>().SelectMany(c => new[] { c.Text, Texts(c) }).Where(t => t.Length > 0));
+            return string.Join(" | ", control.Controls.Cast<Control>().Where(c => !(c is PSCommandBar)).SelectMany(c => new[] { c.Text, Texts(c) }).Where(t => t.Length > 0));
         }
     }
 }

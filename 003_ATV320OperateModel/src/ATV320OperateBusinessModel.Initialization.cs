@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using DD.SysDev.Architecture;
 using GUIDeviceLibrary.SafetyPopup;
@@ -43,7 +44,7 @@ namespace ATV320OperateModel
             currentDCInjection = parametersManager.GetAttribute(DriveStatesPath + "DCInjection" + ValueAttributePath);
             motorRunningStatus = parametersManager.GetAttribute(DriveStatesPath + "MotorRunning" + ValueAttributePath);
             UserIsObserver = string.Equals(parametersManager.GetAttribute(ApplicativeStatesPath + "UserLevel" + ValueAttributePath)?.AsString(), ObserverUserLevel);
-            safetyMessages = new SafetyMessages(Path.Combine(Path.GetDirectoryName(typeof(ATV320OperateBusinessModel).Assembly.Location), "Data", SafetyMessagesFile));
+            safetyMessages = new SafetyMessages(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", SafetyMessagesFile));
 
             synchronizedAttribute.ValueChanged += OnSynchronizedAttributeValueChanged;
             activeTabAttribute.ValueChanged += OnActiveAttributeValueChanged;

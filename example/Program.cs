@@ -17,7 +17,7 @@ namespace ATV320Example
 {
     internal static class Program
     {
-        private const string Usage = @"usage: ATV320Example.exe <job> [arguments] [--offline] [--cancel] [--refuse=<address>] [--refuse-session]
+        private const string Usage = @"usage: ATV320Example.exe <job> [arguments] [--offline] [--cancel] [--refuse=<address>] [--refuse-session] [--set=<parameter>=<value>]
 jobs:
   panel [all|drive|motor|communication|display ...]   factory settings choice
   safety Standard|Bundle                              safety warning
@@ -52,6 +52,16 @@ jobs:
                 host.SimulatedDrive.RefusedObjects.Add(uint.Parse(option.Substring(9)));
             }
             host.SimulatedDrive.RefuseSessions = options.Contains("--refuse-session");
+            foreach (string[] setting in options.Where(o => o.StartsWith("--set=")).Select(o => o.Substring(6).Split('=')))
+            {
+                var model = host.Parameters.GetModel("DeviceParameters");
+                var parameter = model.GetConfiguration("RAM").GetParameter(setting[0]) ?? model.GetConfiguration("ConfModeInfo").GetParameter(setting[0]);
+                if (parameter == null || setting.Length != 2 || !parameter.GetAttribute("Value").ChangeFrom(host, setting[1]))
+                {
+                    Console.WriteLine("error: cannot set " + string.Join("=", setting));
+                    return 2;
+                }
+            }
             bool cancel = options.Contains("--cancel");
             host.Functions.DialogShown += dialog =>
             {

@@ -27,6 +27,8 @@ namespace ATV320ExeFactorySettings.src
             : base(SafetyParams.eSafetyType.DANGER_MESSAGE,
            ATV320ExeFactorySettings.Properties.Resources.Message_DangerTitle, SafetyParams.ePopupButtonType.DCOI)
         {
+            InitializeComponent();
+
             // This replaces whatever title the base set, so the danger title passed to the base
             // constructor is not what ends up in Title.
             Title = " ";

@@ -2,6 +2,7 @@ using System;
 using ArchitectureLayer.Architecture;
 using ATV320FactorySettings.CommunicationUtilities;
 using DD.SysDev.Architecture;
+using ParametersManager.Architecture;
 
 namespace ATV320FactorySettings
 {
@@ -26,6 +27,7 @@ namespace ATV320FactorySettings
             RefreshConf
         }
 
+        private const string MODEL_PATH = "ATV320#DEV#Drive#DeviceModule.CD.ParameterModel";
         private const string ConnexionStatusPath = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
         private const string Connected = "CONNECTED";
         private const string _ReadObjectCommunicationServiceId = "IocReadObject";
@@ -84,7 +86,7 @@ namespace ATV320FactorySettings
         /// </summary>
         public bool IsOnline()
         {
-            return systemBrick?.extraDataParametersManager?.GetAttribute(ConnexionStatusPath)?.AsString() == Connected;
+            return kernel?.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH)?.GetAttribute(ConnexionStatusPath)?.AsString() == Connected;
         }
 
         /// <summary>

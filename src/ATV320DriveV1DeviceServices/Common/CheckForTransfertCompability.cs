@@ -8,17 +8,15 @@ namespace ATV320DriveV1DeviceServices.Common
     /// </summary>
     public class CheckForTransfertCompability
     {
+        private readonly DeviceBrick device;
+        private readonly byte deviceAddress;
+        private readonly string deviceServiceId;
+
         public CheckForTransfertCompability(DeviceBrick device, byte deviceAddress, string deviceServiceId)
         {
-            Device = device;
-            DeviceAddress = deviceAddress;
-            DeviceServiceId = deviceServiceId;
+            this.device = device;
+            this.deviceAddress = deviceAddress;
+            this.deviceServiceId = deviceServiceId;
         }
-
-        public DeviceBrick Device { get; }
-
-        public byte DeviceAddress { get; }
-
-        public string DeviceServiceId { get; }
     }
 }

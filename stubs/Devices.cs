@@ -77,12 +77,12 @@ namespace DD.SysDev.Architecture
         }
 
         /// <summary>
-        /// Runs a synchronous service; an unknown one answers { false }.
+        /// Runs a synchronous service between its Init and End; otherwise, or when unknown, answers { false }.
         /// </summary>
         public object[] ExecuteSynchronousDeviceService(string serviceId, params object[] arguments)
         {
             Func<object[], object[]> service;
-            return synchronousServices.TryGetValue(serviceId, out service) ? service(arguments) : new object[] { false };
+            return startedServices.Contains(serviceId) && synchronousServices.TryGetValue(serviceId, out service) ? service(arguments) : new object[] { false };
         }
 
         public void EndSynchronousDeviceService(string serviceId)

@@ -120,7 +120,7 @@ namespace GUILibraryInterfaces.DialogBox
             HelpTopic = topic;
         }
 
-        internal bool Validate()
+        internal bool Accept()
         {
             return ValidateDialog();
         }

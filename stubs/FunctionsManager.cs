@@ -194,7 +194,7 @@ namespace DD.FM.Architecture
                 dialog.CommandBar.buttonOK.Click += (sender, e) =>
                 {
                     validated = true;
-                    dialog.Validate();
+                    dialog.Accept();
                     form.Close();
                 };
                 dialog.CommandBar.buttonCancel.Click += (sender, e) => form.Close();

@@ -134,14 +134,8 @@ namespace DD.SysDev.Device
         protected FunctionService(string functionModelId, string serviceId, IArchitectureElement serviceOwner)
         {
             this.functionModelId = functionModelId;
-            ServiceId = serviceId;
-            Owner = serviceOwner;
             kernel = serviceOwner?.Kernel;
         }
-
-        public string ServiceId { get; }
-
-        public IArchitectureElement Owner { get; }
 
         public IKernel Kernel
         {

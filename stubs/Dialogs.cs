@@ -183,14 +183,11 @@ namespace GUIDeviceLibrary.SafetyPopup
 
         public GenericSafetyDialogBox(SafetyParams.eSafetyType type, string title, SafetyParams.ePopupButtonType buttons)
         {
-            SafetyType = type;
             Title = title;
             Controls.Add(safetyPopupControl);
             safetyPopupControl.BringToFront();
             CommandBar.buttonHelp.Visible = false;
         }
-
-        public SafetyParams.eSafetyType SafetyType { get; }
 
         public string StatementOfHazard
         {

@@ -584,7 +584,7 @@ namespace ParametersManager.Valorizations.Attributes
         public virtual Attribute Clone()
         {
             var clone = new Attribute(Name, DataType);
-            clone.value = value;
+            CopyValueTo(clone);
             return clone;
         }
 

@@ -11,11 +11,8 @@ namespace ATV320DriveV1DeviceServices.Common
     {
         public IOCConnection(IDeviceBrick device, IProtocolsManagerPort protocolsManager)
         {
-            Device = device;
             ProtocolsManager = protocolsManager;
         }
-
-        public IDeviceBrick Device { get; }
 
         public IProtocolsManagerPort ProtocolsManager { get; }
 

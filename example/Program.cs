@@ -21,12 +21,12 @@ namespace ATV320Example
 jobs:
   panel [all|drive|motor|communication|display ...]   factory settings choice
   safety Standard|Bundle                              safety warning
-  fry-read | fry-write <value>                        factory reset protection
+  fry-read [value] | fry-write <value>                factory reset protection
   write <address> <value> | write-sync <parameter>    configuration writes
   download | download-persistent | upload [text]      file transfers
   operate [setting] [monitoring] [value]              operate panel model
   personalisation                                     personalisation download
-  mode standard|expert                                standard/expert mode change
+  mode standard|expert ...                            standard/expert mode change
   save 1|2 | restore 1|2                              customer configurations";
 
         private static readonly Dictionary<string, string> Choices = new Dictionary<string, string>
@@ -35,6 +35,9 @@ jobs:
             { "communication", "cbCommunication" }, { "display", "cbDisplayConf" }, { "standard", "radioBtnStandard" },
             { "expert", "radioBtnExpert" }, { "1", "radioButton1" }, { "2", "radioButton2" }
         };
+
+        /// <summary>The words that answer the next dialog: the job's arguments, or one mode a run.</summary>
+        private static List<string> answers;
 
         [STAThread]
         private static int Main(string[] args)
@@ -63,9 +66,10 @@ jobs:
                 }
             }
             bool cancel = options.Contains("--cancel");
+            answers = words.Skip(1).ToList();
             host.Functions.DialogShown += dialog =>
             {
-                foreach (string word in words.Skip(1).Where(Choices.ContainsKey))
+                foreach (string word in answers.Where(Choices.ContainsKey))
                 {
                     foreach (Control control in dialog.Controls.Find(Choices[word], true))
                     {
@@ -123,6 +127,10 @@ jobs:
                     break;
                 case "fry-read":
                     var readMask = new ATV320FRYMask(host.Drive);
+                    if (words.Count > 1)
+                    {
+                        host.SimulatedDrive.Objects[readMask._PWDSParameterAddress] = ushort.Parse(words[1]);
+                    }
                     Console.WriteLine("status: " + readMask.ReadFRYValueStatus() + ", value: " + readMask.ReadFRYValueOnline());
                     break;
                 case "fry-write":
@@ -169,9 +177,19 @@ jobs:
                     break;
                 case "mode":
                     var mode = host.Parameters.GetAttribute("MDL#Topology|CFG#System_Current|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_IsStandardMode");
-                    Console.WriteLine("standard mode before: " + mode.AsString());
-                    host.RunFunction("ChangeModeTypeService");
-                    Console.WriteLine("standard mode after: " + mode.AsString() + ", tabs: " + string.Join(", ", host.Tabs) + ", functions: " + string.Join(", ", host.Functions.functionsProvider.States));
+                    Argument(words, 1);
+                    string unknownMode = words.Skip(1).FirstOrDefault(w => w != "standard" && w != "expert");
+                    if (unknownMode != null)
+                    {
+                        throw new ArgumentException("unknown mode: " + unknownMode);
+                    }
+                    foreach (string chosen in words.Skip(1))
+                    {
+                        answers = new List<string> { chosen };
+                        Console.WriteLine("standard mode before: " + mode.AsString());
+                        host.RunFunction("ChangeModeTypeService");
+                        Console.WriteLine("standard mode after: " + mode.AsString() + ", tabs: " + string.Join(", ", host.Tabs) + ", functions: " + string.Join(", ", host.Functions.functionsProvider.States));
+                    }
                     break;
                 case "save":
                 case "restore":
@@ -200,6 +218,11 @@ jobs:
             if (!model.GetSupportedSettingParameters().Any(p => p.StartsWith(setting + " ")) || !model.GetSupportedMonitoringParameters().Any(p => p.StartsWith(monitoring + " ")))
             {
                 throw new ArgumentException("not a supported setting or monitoring parameter: " + setting + ", " + monitoring);
+            }
+            string onPanel = model.GetCurrentSettingParameters().Concat<ATV320OperateCommon.ParamControlInfo>(model.GetCurrentMonitoringParameters()).Select(p => p.Code).FirstOrDefault(code => code == setting || code == monitoring);
+            if (onPanel != null)
+            {
+                throw new ArgumentException(onPanel + " is already on the panel");
             }
             model.AddSettingParameters(new List<string> { setting });
             model.AddMonitoringParameters(new List<string> { monitoring });

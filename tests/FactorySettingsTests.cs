@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using ATV320ExeFactorySettings.src;
 using ATV320FactorySettings;
 using Xunit;
 using Flags = ATV320FactorySettings.ATV320FactorySettingOption.eConcernedParameters;
@@ -20,6 +22,9 @@ namespace ATV320.Tests
             Assert.Equal(ATV320FactorySettingsMainPanel.ModalResult.mrOk, result);
             Assert.Equal(Flags.cpDriveConf | Flags.cpMotorControl, option.CpConcernedParameters);
             Assert.Contains("dialog ExecuteFactorySettingsId", host.Functions.Shown[0]);
+
+            Assert.Equal(ATV320FactorySettingsMainPanel.ModalResult.mrOk, ATV320FactorySettingsMainPanel.ShowModal(host.Kernel, new object[] { "not an option" }));
+            Assert.Equal(Flags.cpDriveConf | Flags.cpMotorControl, ATV320FactorySettingsMainPanel.ReferenceKeeperFSOption.CpConcernedParameters);
         }
 
         [Fact]
@@ -77,6 +82,11 @@ namespace ATV320.Tests
             Assert.Contains("Do no use this tool is for Standard equipment", shown[1]);
             Assert.DoesNotContain("Do no use this tool", shown[2]);
             Assert.DoesNotContain("This operation erases", shown[2]);
+
+            var warning = new SafetyWarning();
+            warning.SetUserData("Bundle");
+            warning.ChangeUICulture(CultureInfo.InvariantCulture);
+            Assert.Contains("Do no use this tool is for Standard equipment", warning.StatementOfAvoidance);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Text;
 using ATV320MultiConfiguration;
+using DD.ProtMgr.Architecture;
 using HostStandIn;
 using Xunit;
 
@@ -10,6 +11,34 @@ namespace ATV320.Tests
         private static ConfigurationFileService Service(Host host)
         {
             return new ConfigurationFileService(host.Kernel, host.Drive, host.Drive.ProtocolsManager);
+        }
+
+        /// <summary>
+        /// The host's link to the drive, but the drive refuses every file it is sent.
+        /// </summary>
+        private class RefusingFiles : IProtocolsManagerPort
+        {
+            private readonly IProtocolsManagerPort port;
+
+            public RefusingFiles(IProtocolsManagerPort port)
+            {
+                this.port = port;
+            }
+
+            public bool LockProtocol()
+            {
+                return port.LockProtocol();
+            }
+
+            public void ReleaseProtocolLock()
+            {
+                port.ReleaseProtocolLock();
+            }
+
+            public object[] ExecuteCommunicationService(string serviceId, params object[] arguments)
+            {
+                return serviceId == "DownloadFile" ? new object[] { false, "File refused" } : port.ExecuteCommunicationService(serviceId, arguments);
+            }
         }
 
         [Fact]
@@ -58,6 +87,31 @@ namespace ATV320.Tests
             Assert.Equal(new[] { "open session", "download 0.0.22.0 (14 bytes)", "close session", "open session", "download 0.0.7.1 (19 bytes)", "close session" }, host.SimulatedDrive.Log);
             Assert.Equal("drive settings", Encoding.ASCII.GetString(host.SimulatedDrive.Files["0.0.22.0"]));
             Assert.Empty(host.Kernel.ServicesManager.Errors);
+        }
+
+        [Fact]
+        public void EachServiceTalksToItsOwnDrive()
+        {
+            var first = TestHost.Build(true);
+            var service = Service(first);
+            var second = TestHost.Build(true);
+            Service(second);
+
+            service.DownloadFilesManager();
+
+            Assert.Equal(3, first.SimulatedDrive.Log.Count);
+            Assert.Empty(second.SimulatedDrive.Log);
+        }
+
+        [Fact]
+        public void RefusedDownloadIsAbortedAndTheSessionClosed()
+        {
+            var host = TestHost.Build(true);
+
+            new ConfigurationFileService(host.Kernel, host.Drive, new RefusingFiles(host.Drive.ProtocolsManager)).DownloadFilesManager();
+
+            Assert.Equal(new[] { "Configuration: ERROR_DOWNLOAD_ABORTED" }, host.Kernel.ServicesManager.Errors);
+            Assert.Equal(new[] { "open session", "close session" }, host.SimulatedDrive.Log);
         }
 
         [Fact]

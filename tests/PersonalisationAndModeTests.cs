@@ -8,6 +8,17 @@ namespace ATV320.Tests
     {
         private const string StandardMode = "MDL#Topology|CFG#System_Current|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_IsStandardMode";
 
+        /// <summary>
+        /// The mode dialog, with its OK check open to the test.
+        /// </summary>
+        private class ModeDialog : global::ATV320ChangeModeType.src.ATV320ChangeModeType
+        {
+            public bool Confirm()
+            {
+                return ValidateDialog();
+            }
+        }
+
         [Fact]
         public void PersonalisationSendsTheSixFilesInOrder()
         {
@@ -48,6 +59,11 @@ namespace ATV320.Tests
             Assert.True(host.System.IsTopologyInitialized);
             Assert.Contains("Standard mode", shown.Single());
             Assert.Empty(host.Tabs);
+
+            var dialog = new ModeDialog { Result = new object[1] };
+            dialog.SetUserData(false);
+            Assert.True(dialog.Confirm());
+            Assert.Equal(false, ((object[])dialog.Result)[0]);
         }
 
         [Fact]

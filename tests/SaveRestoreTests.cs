@@ -122,8 +122,7 @@ namespace ATV320.Tests
             host.Functions.DialogShown += dialog => suspended.Add(host.Parameters.GetAttribute(Suspend).AsBoolean());
             var shown = TestHost.Answer(host, null, "radioButton2");
 
-            host.RunFunction(Restore);
-
+            Assert.Equal(new object[] { true }, host.RunFunction(Restore));
             Assert.Equal(1500m, Value(host, "RAM", "ACC"));
             Assert.Equal(45.0m, Value(host, "RAM", "HSP"));
             Assert.Equal("ResultFromRestoreId: The customer configuration was restored.", shown[1]);

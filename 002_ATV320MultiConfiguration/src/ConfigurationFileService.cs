@@ -25,13 +25,12 @@ namespace ATV320MultiConfiguration
         private const string MODEL_PATH = "ATV320#DEV#Drive#DeviceModule.CD.ParameterModel";
 
         /// <summary>
-        /// These fields are static, so every instance shares them and each constructor call
-        /// replaces the values set by the previous one.
+        /// Each instance keeps its own device, so services for different drives stay apart.
         /// </summary>
-        private static IDeviceBrick deviceBrick;
+        private IDeviceBrick deviceBrick;
 
         // Attribut representant la transaction mise en place pour le téléchargement
-        private static CheckForTransfertCompability checkForTransfertCompatibility;
+        private CheckForTransfertCompability checkForTransfertCompatibility;
 
         protected const byte deviceAddress = 1;
         private const string DOWNLOAD_DEVICE_SERVICE_ID = "DownloadDevice";
@@ -40,12 +39,12 @@ namespace ATV320MultiConfiguration
         /// <summary>
         /// Web connection object to execute IOC services.
         /// </summary>
-        protected static IOCConnection iocConnection;
+        protected IOCConnection iocConnection;
 
         /// <summary>
         /// Protocol manager of the device.
         /// </summary>
-        protected static IProtocolsManagerPort protocolsManager;
+        protected IProtocolsManagerPort protocolsManager;
         private readonly DeviceBrick systemDevice;
         #endregion Fields
 
@@ -81,8 +80,7 @@ namespace ATV320MultiConfiguration
             if (dev != null)
             {
                 // The transfer compatibility check is created only when the brick is a concrete
-                // DeviceBrick. Otherwise the static field keeps the value set by an earlier
-                // instance.
+                // DeviceBrick. Otherwise it stays null.
                 checkForTransfertCompatibility = new CheckForTransfertCompability(dev, deviceAddress,
                                                                                   DOWNLOAD_DEVICE_SERVICE_ID);
             }
@@ -324,9 +322,8 @@ namespace ATV320MultiConfiguration
             }
             if (fileContentByte != null)
             {
-                // DownloadFile returns true whenever it is reached, so the result here is true
-                // whether or not the drive accepted the file. Errors are recorded through
-                // iocConnection.CheckError.
+                // DownloadFile returns true only when the drive accepted the file. Errors are
+                // recorded through iocConnection.CheckError.
                 result = DownloadFile(deviceAddress, ACTION_ID, fileId, fileContentByte);
             }
 
@@ -367,14 +364,15 @@ namespace ATV320MultiConfiguration
         /// <param name="actionId">Action Id.</param>
         /// <param name="fileId">File Id.</param>
         /// <param name="fileContent">The File content.</param>
-        /// <returns>Always true.</returns>
+        /// <returns>True when the drive accepted the file.</returns>
         private bool DownloadFile(byte deviceAddress, string actionId, FileId fileId, byte[] fileContent)
         {
+            bool result = false;
 
             // The length is sent as a ushort, so content longer than 65535 bytes wraps around. For
             // example, 65536 bytes is sent as 0.
             string path = fileId.ToString();
-            // If the lock is not obtained, nothing is sent, but the method still returns true.
+            // If the lock is not obtained, nothing is sent and the method returns false.
             if (protocolsManager.LockProtocol())
             {
                 try
@@ -394,14 +392,14 @@ namespace ATV320MultiConfiguration
                                                                             fileContent
                                                                         });
 
-                    iocConnection.CheckError(response, "File " + path + " download failed");
+                    result = iocConnection.CheckError(response, "File " + path + " download failed");
                 }
                 finally
                 {
                     protocolsManager.ReleaseProtocolLock();
                 }
             }
-            return true;
+            return result;
         }
         /// <summary>
         /// Opens a download session for the first device in the list whose LogicalAddress equals
@@ -508,7 +506,7 @@ namespace ATV320MultiConfiguration
 
         /// <summary>
         /// Copies the drive's file into the model. It returns false only when the file exists in
-        /// the model and the drive returned no content.
+        /// the model and the drive returned no content or the model refused it.
         /// </summary>
         private Boolean SetFileContent()
         {
@@ -534,9 +532,9 @@ namespace ATV320MultiConfiguration
 
                 if (fileContentByte != null)
                 {
-                    if (model.SetFileContent(path, "V1", fileContentByte))
+                    if (!model.SetFileContent(path, "V1", fileContentByte))
                     {
-
+                        result = false;
                     }
                 }
                 else

@@ -384,7 +384,8 @@ namespace ATV320OperateModel
         public IList<SettingParamControlInfo> RemoveTDCGroupParamsFromCurrentSettings(IList<IParameter> tdcGroupParams)
         {
             // DEC is kept even though it belongs to the TDC group; every other TDC parameter is
-            // taken out of both the current settings group and the control dictionary.
+            // taken out of both the current settings group and the control dictionary, and its
+            // links are removed.
             foreach (IParameter parameter in tdcGroupParams.Where(tdcParm => tdcParm.Id != "DEC"))
             {
                 SettingParamControlInfo controlInfo;
@@ -392,6 +393,8 @@ namespace ATV320OperateModel
                 if (currentSettingsParameters.TryGetValue(ControlIdPrefixes.Setting + parameter.Id,
                     out controlInfo))
                 {
+                    businessPresenter.UnRegisterLink(controlInfo.Id);
+                    businessPresenter.UnRegisterLink(controlInfo.Id + RangeChangedSuffix);
                     currentSettingsParametersGroup?.RemoveParameter(controlInfo.Code);
                     currentSettingsParameters?.Remove(ControlIdPrefixes.Setting + parameter.Id);
                 }
@@ -857,10 +860,12 @@ namespace ATV320OperateModel
                 businessPresenter.UnRegisterLink(param.Key);
             }
 
-            // Unlink IO parameters.
-            foreach (var param in currentIOParameters)
+            // Unlink IO parameters, the hidden ones and the register-bit links of analog inputs
+            // included.
+            foreach (IParameter param in supportedIOParamList)
             {
-                businessPresenter.UnRegisterLink(param.Key);
+                businessPresenter.UnRegisterLink(ControlIdPrefixes.IOTerminal + param.Id);
+                businessPresenter.UnRegisterLink(ControlIdPrefixes.IOTerminal + param.Id + AnalogIOParameterSuffix);
             }
 
             // Dictionaries are cleared only after every link has been removed, because the keys

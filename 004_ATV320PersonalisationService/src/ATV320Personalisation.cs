@@ -39,8 +39,14 @@ namespace ATV320PersonalisationService
 				if (!pleaseDialogBoxManager.Equals(null) && global::ATV320Personalisation.DeviceTool.IsSynchronised(this.kernel))
 				{
 					pleaseDialogBoxManager.LaunchWaitDialogBox();
-					this.DownloadConfiguration();
-					pleaseDialogBoxManager.CloseWaitDialogBox();
+					try
+					{
+						this.DownloadConfiguration();
+					}
+					finally
+					{
+						pleaseDialogBoxManager.CloseWaitDialogBox();
+					}
 				}
 			}
 

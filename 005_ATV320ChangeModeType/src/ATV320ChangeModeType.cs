@@ -44,7 +44,7 @@ namespace ATV320ChangeModeType.src
         /// <summary>
         /// Validate dialog
         /// </summary>
-        /// <returns>True if the standard mode is selected, otherwise false</returns>
+        /// <returns>True, so either mode can be confirmed; the chosen mode goes in the result</returns>
         protected override bool ValidateDialog()
         {
             bool isStandardMode = false;
@@ -56,8 +56,7 @@ namespace ATV320ChangeModeType.src
             }
 
             ((Object[])this.Result)[0] = isStandardMode;
-            // The return value mirrors the chosen mode, so choosing expert returns false.
-            return isStandardMode;
+            return true;
         }
 
         /// <summary>

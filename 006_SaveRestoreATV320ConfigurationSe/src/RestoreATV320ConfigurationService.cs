@@ -201,7 +201,7 @@ namespace SaveRestoreATV320ConfigurationService.src
                             success &= RestoreConfigurationOnline();
                             if (!success)
                             {
-                                success &= RestoreConfigurationOffLine();
+                                success = RestoreConfigurationOffLine();
                             }
 
                             if (pm != null)

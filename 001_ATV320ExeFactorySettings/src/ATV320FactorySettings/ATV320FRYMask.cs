@@ -90,7 +90,7 @@ namespace ATV320FactorySettings
 
             // Slot 1 holds the raw bytes of the value. Only 1 gives true; 0 and every other value
             // give false.
-            if (results != null && (results.Length > 0) && ((results[1]).GetType()==typeof(byte[])))
+            if (results != null && (results.Length > 1) && (results[1] is byte[]))
             {
                 byte[] strFRYValue = (byte[])results[1];
                 FRYValue = (ushort)ConvertToInt(strFRYValue);
@@ -126,7 +126,7 @@ namespace ATV320FactorySettings
                 }
             }
 
-            if (results != null && (results.Length > 0) && ((results[1]).GetType()==typeof(byte[])))
+            if (results != null && (results.Length > 1) && (results[1] is byte[]))
             {
                 byte[] strFRYValue = (byte[])results[1];
                 FRYValue = (ushort)ConvertToInt(strFRYValue);

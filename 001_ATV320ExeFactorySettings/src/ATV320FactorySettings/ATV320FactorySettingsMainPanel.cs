@@ -48,8 +48,9 @@ namespace ATV320FactorySettings
         #region Properties
 
         /// <summary>
-        /// Set by ShowModal from the first user-data item and filled by FSUpdate when the user
-        /// confirms, so the caller reads the chosen groups from the object it passed in.
+        /// Set by ShowModal from the first user-data item (a new option when that item is not one)
+        /// and filled by FSUpdate when the user confirms, so the caller reads the chosen groups
+        /// from the object it passed in.
         /// </summary>
         public static ATV320FactorySettingOption ReferenceKeeperFSOption;
 
@@ -114,8 +115,8 @@ namespace ATV320FactorySettings
             // This stays mrNone when the functions manager brick is not found or returns no
             // result.
             ModalResult result = ModalResult.mrNone;
-            // The 'as' cast gives null when the first item is not an ATV320FactorySettingOption.
-            ReferenceKeeperFSOption = userData[0] as ATV320FactorySettingOption;
+            // When the first item is not an ATV320FactorySettingOption, a new one keeps the choice.
+            ReferenceKeeperFSOption = userData[0] as ATV320FactorySettingOption ?? new ATV320FactorySettingOption();
             try
             {
                 FunctionsManagerBrick brick = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(cFunctionManagerBrickPath);

@@ -19,6 +19,10 @@ namespace ATV320ExeFactorySettings.src
         /// ATV320_BUNDLE
         /// </summary>
         private const string ATV320_BUNDLE = "Bundle";
+        /// <summary>
+        /// True once SetUserData has chosen the Bundle text, so a culture change keeps it.
+        /// </summary>
+        private bool isBundle;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SafetyWarning"/> class.
@@ -55,6 +59,7 @@ namespace ATV320ExeFactorySettings.src
             {
                 StatementOfAvoidance =
                     ATV320ExeFactorySettings.Properties.Resources.Message_DangerDialogBody;
+                isBundle = false;
                 // Returning here means the Bundle check only runs for values other than
                 // "Standard".
                 return;
@@ -64,6 +69,7 @@ namespace ATV320ExeFactorySettings.src
             {
                 StatementOfAvoidance =
                     ATV320ExeFactorySettings.Properties.Resources.Message_DangerDialogBody_Bundle;
+                isBundle = true;
             }
         }
 
@@ -75,7 +81,8 @@ namespace ATV320ExeFactorySettings.src
         {
             //Reset Safety Message Dialog Box Properties
             StatementOfHazard = ATV320ExeFactorySettings.Properties.Resources.Message_DangerDialogHeader;
-            StatementOfAvoidance = ATV320ExeFactorySettings.Properties.Resources.Message_DangerDialogBody;
+            StatementOfAvoidance = isBundle ? ATV320ExeFactorySettings.Properties.Resources.Message_DangerDialogBody_Bundle
+                : ATV320ExeFactorySettings.Properties.Resources.Message_DangerDialogBody;
             StatementOfConsequence = ATV320ExeFactorySettings.Properties.Resources.Message_DangerDialogFailure;
         }
 

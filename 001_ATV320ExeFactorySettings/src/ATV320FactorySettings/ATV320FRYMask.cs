@@ -78,7 +78,7 @@ namespace ATV320FactorySettings
             {
                 try
                 {
-                    results = systemBrick.ProtocolsManager.ExecuteCommunicationService(_ReadObjectCommunicationServiceId, _PWDSParameterAddress,_DestinationAddress, (byte)2, _NbObject, _PortId, _ReadFRYActionId);
+                    results = systemBrick.ProtocolsManager.ExecuteCommunicationService(_ReadObjectCommunicationServiceId, _PWDSParameterAddress,_DestinationAddress, _TotalObjectsSize, _NbObject, _PortId, _ReadFRYActionId);
                 }
                 finally
                 {
@@ -92,8 +92,8 @@ namespace ATV320FactorySettings
             // give false.
             if (results != null && (results.Length > 1) && (results[1] is byte[]))
             {
-                byte[] strFRYValue = (byte[])results[1];
-                FRYValue = (ushort)ConvertToInt(strFRYValue);
+                byte[] FRYValueBytes = (byte[])results[1];
+                FRYValue = (ushort)ConvertToInt(FRYValueBytes);
                 if (FRYValue == 1)
                 {
                     FRYValueStatus = true;
@@ -118,7 +118,7 @@ namespace ATV320FactorySettings
             {
                 try
                 {
-                    results = systemBrick.ProtocolsManager.ExecuteCommunicationService(_ReadObjectCommunicationServiceId, _PWDSParameterAddress,_DestinationAddress, (byte)2, _NbObject, _PortId, _ReadFRYActionId);
+                    results = systemBrick.ProtocolsManager.ExecuteCommunicationService(_ReadObjectCommunicationServiceId, _PWDSParameterAddress,_DestinationAddress, _TotalObjectsSize, _NbObject, _PortId, _ReadFRYActionId);
                 }
                 finally
                 {
@@ -128,8 +128,8 @@ namespace ATV320FactorySettings
 
             if (results != null && (results.Length > 1) && (results[1] is byte[]))
             {
-                byte[] strFRYValue = (byte[])results[1];
-                FRYValue = (ushort)ConvertToInt(strFRYValue);
+                byte[] FRYValueBytes = (byte[])results[1];
+                FRYValue = (ushort)ConvertToInt(FRYValueBytes);
             }
             return FRYValue;
 
@@ -147,10 +147,10 @@ namespace ATV320FactorySettings
                 try
                 {
                     // The high byte is sent first. For example, 0x0102 is sent as {0x01, 0x02}.
-                    var leastSignificationByte = GetMostSignificantByte(FRYValue);
-                    var mostSignificationByte = GetLeastSignificantByte(FRYValue);
+                    var mostSignificantByte = GetMostSignificantByte(FRYValue);
+                    var leastSignificantByte = GetLeastSignificantByte(FRYValue);
 
-                    Object[] writeresults = systemBrick.ProtocolsManager.ExecuteCommunicationService(_WriteObjectCommunicationServiceId, _SPWDParameterAddress, _DestinationAddress, new byte[]{(byte)leastSignificationByte,(byte)mostSignificationByte}, _NbObject, _PortId, _WriteFRYActionId);
+                    Object[] writeresults = systemBrick.ProtocolsManager.ExecuteCommunicationService(_WriteObjectCommunicationServiceId, _SPWDParameterAddress, _DestinationAddress, new byte[]{mostSignificantByte,leastSignificantByte}, _NbObject, _PortId, _WriteFRYActionId);
                     if (writeresults != null && writeresults.Length == 2 && ((bool)writeresults[0]))
                     {
                         isFRYSet = (bool)writeresults[0];
@@ -180,9 +180,9 @@ namespace ATV320FactorySettings
         /// </summary>
         public int ConvertToInt(byte[] inTwoBytePassword)
         {
-            byte lsb = inTwoBytePassword[0];
-            int msb = inTwoBytePassword[1];
-            return (lsb << 8) + msb;
+            byte msb = inTwoBytePassword[0];
+            int lsb = inTwoBytePassword[1];
+            return (msb << 8) + lsb;
         }
     }
 }

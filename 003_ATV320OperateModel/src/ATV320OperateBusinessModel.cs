@@ -729,8 +729,8 @@ namespace ATV320OperateModel
                         {
                             // The flag passed is "minimum", so false reads MaxValue and true reads
                             // MinValue; the names match that order.
-                            string minRawValue = this.GetMinMaxRawValue(controlInfo.Code, false);
-                            string maxRawValue = this.GetMinMaxRawValue(controlInfo.Code, true);
+                            string maxRawValue = this.GetMinMaxRawValue(controlInfo.Code, false);
+                            string minRawValue = this.GetMinMaxRawValue(controlInfo.Code, true);
 
                             attributeValue = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
                                  ServicesId.ParametersManagerServices, new object[]
@@ -760,38 +760,38 @@ namespace ATV320OperateModel
                                             // that use ChangeFromDisplayedString cannot be reached
                                             // here, because parseMax and parseMin are already
                                             // true.
-                                            if (decimalValue < decimalMax)
-                                            {
-                                                valueAttribute.ChangeFrom(this, maxRawValue);
-                                            }
-                                            else if (decimalValue > decimalMin)
+                                            if (decimalValue < decimalMin)
                                             {
                                                 valueAttribute.ChangeFrom(this, minRawValue);
+                                            }
+                                            else if (decimalValue > decimalMax)
+                                            {
+                                                valueAttribute.ChangeFrom(this, maxRawValue);
                                             }
                                         }
                                         else
                                         {
-                                            if (decimalValue < decimalMax)
-                                            {
-                                                valueAttribute.ChangeFromDisplayedString(this, maxRawValue);
-                                            }
-                                            else if (decimalValue > decimalMin)
+                                            if (decimalValue < decimalMin)
                                             {
                                                 valueAttribute.ChangeFromDisplayedString(this, minRawValue);
+                                            }
+                                            else if (decimalValue > decimalMax)
+                                            {
+                                                valueAttribute.ChangeFromDisplayedString(this, maxRawValue);
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        // When the normalized value is not numeric, the max raw
+                                        // When the normalized value is not numeric, the min raw
                                         // bound is written.
                                         if (parseMax && parseMin)
                                         {
-                                            valueAttribute.ChangeFrom(this, maxRawValue);
+                                            valueAttribute.ChangeFrom(this, minRawValue);
                                         }
                                         else
                                         {
-                                            valueAttribute.ChangeFromDisplayedString(this, maxRawValue);
+                                            valueAttribute.ChangeFromDisplayedString(this, minRawValue);
                                         }
                                     }
                                 }
@@ -1185,7 +1185,7 @@ namespace ATV320OperateModel
                         // Allowed values are taken as invariant strings, and forbidden values are
                         // then removed. Enum codes are mapped to display text only at the end, so
                         // the filtering compares codes, not labels.
-                        foreach (object value in (List<object>)allowedValuesRange.Values)
+                        foreach (object value in allowedValuesRange.Values)
                         {
                             possibleValues.Add(Convert.ToString(value, CultureInfo.InvariantCulture));
                         }
@@ -1197,7 +1197,7 @@ namespace ATV320OperateModel
                     ISetRange forbiddenValuesRange = range as ISetRange;
                     if (forbiddenValuesRange != null)
                     {
-                        foreach (object value in (List<object>)forbiddenValuesRange.Values)
+                        foreach (object value in forbiddenValuesRange.Values)
                         {
                             possibleValues.Remove(Convert.ToString(value, CultureInfo.InvariantCulture));
                         }
@@ -1276,20 +1276,20 @@ namespace ATV320OperateModel
             IList<string> paramMnemoList = null;
             if (deviceModel != null && !string.IsNullOrEmpty(groupName))
             {
-                IGroup settingsGroup = deviceModel.GetGroup(groupName);
-                if (settingsGroup != null)
+                IGroup group = deviceModel.GetGroup(groupName);
+                if (group != null)
                 {
-                    IList<IParameter> parameters = settingsGroup.GetParameters();
+                    IList<IParameter> parameters = group.GetParameters();
                     if (parameters != null)
                     {
                         paramMnemoList = new List<string>(parameters.Count);
                         foreach (IParameter parameter in parameters)
                         {
-                            IExtendedAttribute monitoringParamMnemoAttribute =
+                            IExtendedAttribute mnemoAttribute =
                                 parameter.GetAttribute(AttributeNames.Mnemo);
-                            if (monitoringParamMnemoAttribute != null)
+                            if (mnemoAttribute != null)
                             {
-                                paramMnemoList.Add(monitoringParamMnemoAttribute.AsString());
+                                paramMnemoList.Add(mnemoAttribute.AsString());
                             }
                         }
                     }
@@ -1384,10 +1384,10 @@ namespace ATV320OperateModel
             }
 
             string attribute = minimum ? AttributeNames.MinValue : AttributeNames.MaxValue;
-            IAttribute minimumAttribute = this.GetAttributeOfParameter(parameterId, attribute);
+            IAttribute minMaxAttribute = this.GetAttributeOfParameter(parameterId, attribute);
             object[] attributeValue = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
                                         ServicesId.ParametersManagerServices,
-                                        new object[] { PMServicesType.GetDisplayedAttributeValue, minimumAttribute });
+                                        new object[] { PMServicesType.GetDisplayedAttributeValue, minMaxAttribute });
 
             // The min or max is first read in displayed form and then turned back into a raw value
             // through the service. An empty string means that step did not succeed.
@@ -1396,7 +1396,7 @@ namespace ATV320OperateModel
                 // Returns in the form of RawValue 
                 attributeValue = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
                                     ServicesId.ParametersManagerServices,
-                                    new object[] { PMServicesType.GetRawValue, minimumAttribute,
+                                    new object[] { PMServicesType.GetRawValue, minMaxAttribute,
                                         Convert.ToString(attributeValue[0], CultureInfo.CurrentCulture) });
 
                 if (attributeValue != null && attributeValue.Length > 0 && attributeValue[0] != null)
@@ -1684,19 +1684,19 @@ namespace ATV320OperateModel
                     string paramValue = valueAttribute.AsString();
                     if (!string.IsNullOrEmpty(paramValue))
                     {
-                        IEnumerableAttribute eNumvalueAttribute = valueAttribute as IEnumerableAttribute;
-                        if (eNumvalueAttribute != null)
+                        IEnumerableAttribute enumValueAttribute = valueAttribute as IEnumerableAttribute;
+                        if (enumValueAttribute != null)
                         {
-                            string dispValue = eNumvalueAttribute.GetDisplayedValueFromCode(paramValue);
+                            string dispValue = enumValueAttribute.GetDisplayedValueFromCode(paramValue);
                             // An enum whose code is "NO" (ignoring case) means the terminal is not
                             // assigned, so the control is marked unavailable and its value
                             // cleared.
                             if(!string.Equals(
-                                eNumvalueAttribute.GetCodeValueFromDisplayedValue(dispValue)
+                                enumValueAttribute.GetCodeValueFromDisplayedValue(dispValue)
                                 ,"NO",StringComparison.OrdinalIgnoreCase))
                             {
                                 infoParam.Available = true;
-                                infoParam.Value = eNumvalueAttribute.GetDisplayedValueFromCode(paramValue);
+                                infoParam.Value = enumValueAttribute.GetDisplayedValueFromCode(paramValue);
                             }
                             else
                             {
@@ -1722,12 +1722,11 @@ namespace ATV320OperateModel
                                 {
                                     IExtendedAttribute registerBit = ioParam.
                                         GetAttribute(AttributeNames.RegisterBit);
-                                    IAttribute registerBitAttribute = registerBit;
                                     if (registerBit != null)
                                     {
                                         object[] attributeValue = businessPresenter.Kernel.ServicesManager.
                                             ExecuteInternalService(ServicesId.ParametersManagerServices,
-                                             new object[] { PMServicesType.GetDisplayedAttributeValue, registerBitAttribute });
+                                             new object[] { PMServicesType.GetDisplayedAttributeValue, registerBit });
                                         // The first element of the service result is read without
                                         // any null check, unlike other service calls in this
                                         // class.
@@ -1986,12 +1985,11 @@ namespace ATV320OperateModel
                     {
                         IExtendedAttribute mnemoAttribute =
                             parameter.GetAttribute(AttributeNames.Mnemo);
-                        IAttribute mnemo = mnemoAttribute;
                         if (mnemoAttribute != null)
                         {
                             IOParamControlInfo infoParam;
                             if (currentIOParameters.TryGetValue
-                                (ControlIdPrefixes.IOTerminal + mnemo.AsString(),
+                                (ControlIdPrefixes.IOTerminal + mnemoAttribute.AsString(),
                                 out infoParam))
                             {
                                 IOBitParamControlInfo bitControl = infoParam as IOBitParamControlInfo;
@@ -2021,27 +2019,24 @@ namespace ATV320OperateModel
                     {
                         IExtendedAttribute mnemoAttribute =
                             parameter.GetAttribute(AttributeNames.Mnemo);
-                        IAttribute mnemo = mnemoAttribute;
                         if (mnemoAttribute != null)
                         {
                             IOParamControlInfo infoParam;
                             if (currentIOParameters.TryGetValue
-                                (ControlIdPrefixes.IOTerminal + mnemo.AsString(),
+                                (ControlIdPrefixes.IOTerminal + mnemoAttribute.AsString(),
                                 out infoParam))
                             {
-                                IAttribute registerBitAttribute = null;
                                 IOAnalogParamControlInfo analogControl = infoParam as IOAnalogParamControlInfo;
 
                                 if (analogControl != null)
                                 {
                                     IExtendedAttribute registerBit =
                                         parameter.GetAttribute(AttributeNames.RegisterBit);
-                                    registerBitAttribute = registerBit;
                                     if (registerBit != null)
                                     {
                                         object[] attributeValue = businessPresenter.Kernel.ServicesManager.
                                             ExecuteInternalService(ServicesId.ParametersManagerServices,
-                                             new object[] { PMServicesType.GetDisplayedAttributeValue, registerBitAttribute });
+                                             new object[] { PMServicesType.GetDisplayedAttributeValue, registerBit });
                                         analogControl.AnalogValue = attributeValue[0].ToString();
                                         bool isSynchronized = string.Equals(
                                             this.synchronizedAttribute.AsString(), SynchronizedYes);

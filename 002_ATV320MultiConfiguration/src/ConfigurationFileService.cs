@@ -408,24 +408,24 @@ namespace ATV320MultiConfiguration
         private bool OpenSystem(IList<DeviceId> deviceIdsList, byte deviceAddress, string actionId)
         {
             bool result = false;
-            DeviceId logicalAddressZero = null;
+            DeviceId matchingDeviceId = null;
 
             foreach (var devId in deviceIdsList)
             {
                 if (devId.LogicalAddress == deviceAddress)
                 {
-                    logicalAddressZero = devId;
+                    matchingDeviceId = devId;
                     break;
                 }
             }
 
             // With no match, an error is appended and the method returns false without taking the
             // protocol lock.
-            if (logicalAddressZero != null)
+            if (matchingDeviceId != null)
             {
                 // The matching DeviceId is serialised into the buffer the drive checks when the
                 // session opens.
-                var devidBuffer = logicalAddressZero.ToBuffer();
+                var devidBuffer = matchingDeviceId.ToBuffer();
 
                 if (protocolsManager.LockProtocol())
                 {

@@ -13,22 +13,22 @@ namespace ATV320PersonalisationService
 		public ATV320Personalisation(ARCHILAYER.Architecture.IArchitectureElement ServiceOwner) : base(ATV320Personalisation.m_strFunctionModelId, ATV320Personalisation.m_strServiceId, ServiceOwner)
 		{
 			// If the owner is not a DeviceBrick, m_DeviceBrick stays null.
-			if ((ServiceOwner != null) && (ServiceOwner is ARCHI.DeviceBrick deviceBrick) && (GetRootDevice(deviceBrick) is ARCHI.DeviceBrick deviceBrick2))
+			if ((ServiceOwner != null) && (ServiceOwner is ARCHI.DeviceBrick deviceBrick) && (GetRootDevice(deviceBrick) is ARCHI.DeviceBrick rootDevice))
 			{
-				this.m_DeviceBrick = deviceBrick2;
+				this.m_DeviceBrick = rootDevice;
 			}
 		}
 
 		protected static ARCHI.IDeviceBrick GetRootDevice(ARCHI.DeviceBrick deviceBrick)
 		{
-			ARCHI.IDeviceBrick deviceBrick2 = deviceBrick;
+			ARCHI.IDeviceBrick currentDevice = deviceBrick;
 			// Stops at a device that is its own parent, so a self-referencing root does not loop
 			// forever.
-			while ((deviceBrick2.ParentDevice != null) && (deviceBrick2.ParentDevice != deviceBrick2))
+			while ((currentDevice.ParentDevice != null) && (currentDevice.ParentDevice != currentDevice))
 			{
-				deviceBrick2 = deviceBrick2.ParentDevice;
+				currentDevice = currentDevice.ParentDevice;
 			}
-			return deviceBrick2;
+			return currentDevice;
 		}
 
 		protected override bool ExecuteFunction()
@@ -57,13 +57,13 @@ namespace ATV320PersonalisationService
 
 		public void DownloadConfiguration()
 		{
-			int nNbAnaMAX = 4;
+			int nBytesPerFileId = 4;
 			int nFilesPerAna = 3;
 			int nMaxAna = 2;
 
 			// Sized as 4 × 3 × 2 = 24 bytes, which is exactly what the loops write: 3 file ids × 2
 			// indices × 4 bytes per entry.
-			byte[] bFiles = new byte[nNbAnaMAX * nFilesPerAna * nMaxAna];
+			byte[] bFiles = new byte[nBytesPerFileId * nFilesPerAna * nMaxAna];
 
 			byte[] bSetMeasCparAct = { 18, 19, 23};
 

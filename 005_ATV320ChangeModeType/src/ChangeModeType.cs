@@ -72,7 +72,7 @@ namespace ATV320ChangeModeType
                 object[] result = this.functionManager.DisplayComplexDialogBox("ChangeModeType", new object[] { isStandardMode });
                 if( null != result && result[0] is bool)
                 {
-                    IAttribute modeTemp = this.systemDevice?.ParametersManager.GetModel("Topology").GetConfiguration("System_Temp").GetSubConfiguration("Drive_Temp").GetParameter("Drive_Identification").GetAttribute("Drive_IsStandardMode"); ;
+                    IAttribute modeTemp = this.systemDevice?.ParametersManager.GetModel("Topology").GetConfiguration("System_Temp").GetSubConfiguration("Drive_Temp").GetParameter("Drive_Identification").GetAttribute("Drive_IsStandardMode");
                     // Nothing is written or rebuilt when the user confirms the mode that is
                     // already active.
                     if (isStandardMode != (bool)result[0])

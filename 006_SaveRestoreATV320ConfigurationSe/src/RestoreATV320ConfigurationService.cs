@@ -168,13 +168,13 @@ namespace SaveRestoreATV320ConfigurationService.src
                     {
                         // RestoreFactorySettingsScreen.confMode is filled in by its ShowModal, so
                         // the check above reads it only after AskForRestore has run.
-                        DeviceBrick view = this.systemDevice as DeviceBrick;
-                        if (view != null)
+                        DeviceBrick systemDeviceBrick = this.systemDevice as DeviceBrick;
+                        if (systemDeviceBrick != null)
                         {
                             //Function specific code
 
                             PleaseDialogBoxManager pleaseDialogBoxManagerDisplayInfo =
-                                new PleaseDialogBoxManager(view);
+                                new PleaseDialogBoxManager(systemDeviceBrick);
 
                             // The wait box stays open across restore and refresh, and is closed
                             // before the result dialog is shown.

@@ -52,7 +52,7 @@ namespace SaveRestoreATV320ConfigurationService.src
             try
             {
                 //Get DialogBoxManager and display
-                FunctionsManagerBrick buildManagerBrick = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(cFunctionManagerBrickPath);
+                FunctionsManagerBrick functionManagerBrick = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(cFunctionManagerBrickPath);
                 provider = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH);
 
                 confName1 = provider.parameterManagerPort.GetModel("DeviceParameters").GetConfiguration("CfgConfigNameZoneVar").GetParameter("ConfigurationName").GetAttribute("ConfName1");
@@ -61,9 +61,9 @@ namespace SaveRestoreATV320ConfigurationService.src
 
                 factorySettingsMode = factorySettingMode;
 
-                if (buildManagerBrick != null)
+                if (functionManagerBrick != null)
                 {
-                    object[] theResult = buildManagerBrick.DisplayComplexDialogBox(cRestoreFactorySettingsId, userData);
+                    object[] theResult = functionManagerBrick.DisplayComplexDialogBox(cRestoreFactorySettingsId, userData);
                     if (theResult != null && theResult.Length > 0)
                         result = (ModalResult)theResult[0];
                 }
@@ -138,15 +138,15 @@ namespace SaveRestoreATV320ConfigurationService.src
                 }
             }      
         }
-        #region Code gen├®r├® de s├®lection du concepteur
+        #region Code genéré de sélection du concepteur
 
         /// <summary> 
-        /// Variable n├®cessaire au concepteur.
+        /// Variable nécessaire au concepteur.
         /// </summary>
         private IContainer components = null;
 
         /// <summary> 
-        /// Nettoyage des ressources utilis├®es.
+        /// Nettoyage des ressources utilisées.
         /// </summary>
         protected override void Dispose(bool disposing)
         {

@@ -22,10 +22,10 @@ namespace SaveRestoreATV320ConfigurationService.src
         public static void ShowModal(ArchitectureLayer.Architecture.IKernel kernel, object[] userData)
         {
             //Get DialogBoxManager and display
-            FunctionsManagerBrick buildManagerBrick = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(cFunctionManagerBrickPath);
-            if (buildManagerBrick != null)
+            FunctionsManagerBrick functionManagerBrick = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(cFunctionManagerBrickPath);
+            if (functionManagerBrick != null)
             {
-                buildManagerBrick.DisplayComplexDialogBox(cResultFromRestoreId, userData);
+                functionManagerBrick.DisplayComplexDialogBox(cResultFromRestoreId, userData);
             }
         }
 
@@ -47,15 +47,15 @@ namespace SaveRestoreATV320ConfigurationService.src
             }        
         }
 
-        #region Code gen├®r├® de s├®lection du concepteur
+        #region Code genéré de sélection du concepteur
 
         /// <summary> 
-        /// Variable n├®cessaire au concepteur.
+        /// Variable nécessaire au concepteur.
         /// </summary>
         private IContainer components = null;
 
         /// <summary> 
-        /// Nettoyage des ressources utilis├®es.
+        /// Nettoyage des ressources utilisées.
         /// </summary>
         protected override void Dispose(bool disposing)
         {

@@ -332,7 +332,7 @@ namespace SaveRestoreATV320ConfigurationService.src
     public static ModalResult ShowModal(FactorySettingsMode factorySettingMode, IKernel kernel, object[] userData)
     {
 
-      ModalResult executionIsOk = ModalResult.mrNone;
+      ModalResult result = ModalResult.mrNone;
       try
       {
         FunctionsManagerBrick functionManagerElement = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(cFunctionManagerBrickPath);
@@ -348,15 +348,15 @@ namespace SaveRestoreATV320ConfigurationService.src
           // The first element carries the ModalResult that ValidateDialog or CancelOrCloseDialog
           // wrote into Result[0].
           if ((serviceResult != null) && (serviceResult.Length > 0))
-            executionIsOk = (ModalResult)(serviceResult[0]);
+            result = (ModalResult)(serviceResult[0]);
         }
 
       }
       catch (Exception)
       {
-        executionIsOk = ModalResult.mrError;
+        result = ModalResult.mrError;
       }
-      return executionIsOk;
+      return result;
     }
 
     public SaveFactorySettingsScreen()
